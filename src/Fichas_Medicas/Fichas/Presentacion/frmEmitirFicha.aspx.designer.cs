@@ -1,0 +1,7 @@
+namespace Fichas.Presentacion
+{
+    public partial class frmEmitirFicha
+    {
+        protected global::System.Web.UI.WebControls.Button btnImprimir;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Fichas.Account
+{
+    using System;
+
+    public partial class ChangePasswordSuccess : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

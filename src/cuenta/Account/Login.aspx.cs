@@ -1,0 +1,16 @@
+using System;
+using System.Web;
+
+namespace Fichas.Account
+{
+    public class Login : System.Web.UI.Page
+    {
+        protected System.Web.UI.WebControls.HyperLink RegisterHyperLink;
+        protected System.Web.UI.WebControls.Login LoginUser;
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            RegisterHyperLink.NavigateUrl = "Register.aspx?ReturnUrl=" + HttpUtility.UrlEncode(Request.QueryString["ReturnUrl"]);
+        }
+    }
+}
