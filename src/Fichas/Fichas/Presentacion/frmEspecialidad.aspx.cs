@@ -10,11 +10,9 @@ using Fichas.Control;
 using Fichas.Control.Afiliados;
 using Fichas.Control.Fichas;
 using Fichas.Control.Administracion;
-using Fichas.Control.Pacientes;
 using Fichas.Datos.Administracion;
 using Fichas.Control.Tools;
 using Fichas.Datos;
-using Fichas.Datos.Pacientes;
 using Fichas.Datos.Afiliados;
 using Fichas.Datos.Fichas;
 

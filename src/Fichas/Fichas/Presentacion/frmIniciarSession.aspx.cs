@@ -9,8 +9,6 @@ using Fichas.Control.Afiliados;
 using Fichas.Control.Tools;
 using Fichas.Control.Fichas;
 using Fichas.Datos.Fichas;
-using Fichas.Datos.Prestadores;
-using Fichas.Control.Prestadores;
 using Fichas.Control.Administracion;
 
 namespace Fichas.Presentacion

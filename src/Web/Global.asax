@@ -1,0 +1,1 @@
+<%@ Application Inherits="Fichas.Global" Language="C#" %>
