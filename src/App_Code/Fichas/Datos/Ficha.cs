@@ -265,7 +265,7 @@ namespace Fichas.Datos.Fichas
                             + "," + this.fifiDia
                             + "," + this.fifiTurno
                             + ",'" + this.fifiHoraPre.ToString();
-            valores += "','";
+            valores += "','" + this.fifiHoraAt.ToString();
             valores += "','" + escapar_comillas(this.fifiEstado)
                                 + "','" + escapar_comillas(this.fifiIntExt)
                                 + "','" + this.fifiNroFicha

@@ -121,6 +121,9 @@ namespace Fichas.Presentacion
             Control.Fichas.CHorario Cihorario = new Control.Fichas.CHorario();
             Control.Fichas.CFicha Cificha = new Control.Fichas.CFicha();
 
+            // Mono (mono/mono#16440): al cerrar el TransactionScope, SqlClient lanza ObjectDisposedException
+            // despues de que el servidor ya confirmo o deshizo la transaccion.
+            try {
             using (TransactionScope t = new TransactionScope())
             {
                 try
@@ -189,6 +192,7 @@ namespace Fichas.Presentacion
                     MostrarMensaje(listListaErrores);
                 }
             }
+            } catch (Exception ex) when (ex is ObjectDisposedException || ex.InnerException is ObjectDisposedException) { }
         }
 
         public Datos.Administracion.Persona buscar_persona(Int32 codigo_persona)
