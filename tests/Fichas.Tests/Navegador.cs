@@ -34,6 +34,9 @@ namespace Fichas.Tests
             return Leer(cliente.PostAsync(new Uri(Url, accion), new FormUrlEncodedContent(datos)).Result);
         }
 
+        /// <summary>El nombre completo del control de la pagina actual cuyo nombre termina en $id.</summary>
+        public string Campo(string id) => Regex.Match(Html, "name=\"([^\"]*\\$" + id + ")\"").Groups[1].Value;
+
         public string PostJson(string url, string json) =>
             Leer(cliente.PostAsync(url, new StringContent(json, System.Text.Encoding.UTF8, "application/json")).Result);
 
