@@ -61,6 +61,7 @@ http {
     server {
         listen 127.0.0.1:$PUERTO;
         root $WEB;
+        charset utf-8;
         location = / { return 302 /Presentacion/frmIniciarSession.aspx; }
         # Mono no resuelve "~/" en Response.Redirect cuando la URL lleva ':' (p. ej. una hora en la consulta):
         # el navegador pide entonces .../~/ruta; se le devuelve a /ruta.
