@@ -48,7 +48,7 @@ namespace AjaxControlToolkit
             IncluirScript("jquery.min.js");
             IncluirScript("jquery-ui.min.js");
             // .NET date format to the datepicker's: yyyy -> yy, MM -> mm.
-            string formato = (Format ?? "dd/MM/yyyy").Replace("yyyy", "yy").Replace("MM", "mm");
+            string formato = Format.Replace("yyyy", "yy").Replace("MM", "mm");
             string caja = "$('#" + IdCliente(TargetControlID) + "')";
             string script = IncluirEstilo("jquery-ui.min.css") + caja + ".datepicker({dateFormat:'" + formato + "',showOn:'none'});";
             if (!string.IsNullOrEmpty(PopupButtonID))

@@ -1,7 +1,7 @@
 // Stand-in SQL Server (stubs/SqlServer) for development and tests; not a real SQL Server.
 // Listens on 127.0.0.1 and speaks the part of TDS 7.4 that SqlClient (Mono's managed client) uses:
 // PRELOGIN without encryption, LOGIN7, SQL batches, transaction-manager requests (begin, commit,
-// rollback) and attention. Every statement is translated (Traductor) and run by SQLite through
+// rollback). Every statement is translated (Traductor) and run by SQLite through
 // Microsoft.Data.Sqlite on one database file; each TDS connection has its own SQLite connection.
 // Uso: SqlServer --port N --db archivo.db [script.sql ...]   (the scripts run once, at start)
 using System.Buffers.Binary;
@@ -87,7 +87,6 @@ namespace SqlServer
                         case 0x10: Enviar(Login()); break;
                         case 0x01: Enviar(Lote(Encoding.Unicode.GetString(datos, SaltarEncabezados(datos), datos.Length - SaltarEncabezados(datos)))); break;
                         case 0x0E: Enviar(Transaccion(datos)); break;
-                        case 0x06: Enviar(Done(new Tokens(), 0x0020, 0, 0).Bytes()); break;
                         default: Enviar(Error(new Tokens(), "Solicitud TDS no soportada por el stand-in: " + tipo).Bytes()); break;
                     }
                 }
@@ -302,9 +301,7 @@ namespace SqlServer
                     else if (v is DBNull) t.UShort(0xFFFF);
                     else
                     {
-                        string texto = v is double d ? d.ToString("R", System.Globalization.CultureInfo.InvariantCulture)
-                            : v is byte[] b ? Convert.ToHexString(b) : Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture);
-                        byte[] bytes = Encoding.Unicode.GetBytes(texto);
+                        byte[] bytes = Encoding.Unicode.GetBytes(Convert.ToString(v, System.Globalization.CultureInfo.InvariantCulture));
                         t.UShort(bytes.Length); t.Bytes(bytes);
                     }
                 }

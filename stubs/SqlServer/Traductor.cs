@@ -17,7 +17,7 @@ namespace SqlServer
             sql = Regex.Replace(sql, @"'(\d{4})(\d{2})(\d{2}) (\d{2}:\d{2}:\d{2})'", "'$1-$2-$3 $4'");
             sql = Regex.Replace(sql, @"CONVERT\s*\(\s*DATE\s*,\s*'(\d{4})(\d{2})(\d{2})'\s*\)", "date('$1-$2-$3')", Opc);
             sql = Regex.Replace(sql, @"CONVERT\s*\(\s*DATE\s*,\s*([\w.]+)\s*\)", "date($1)", Opc);
-            sql = Regex.Replace(sql, @"CONVERT\s*\(\s*N?VARCHAR\s*\(\s*(\d+)\s*\)\s*,\s*([\w.]+)\s*,\s*120\s*\)",
+            sql = Regex.Replace(sql, @"CONVERT\s*\(\s*VARCHAR\s*\(\s*(\d+)\s*\)\s*,\s*([\w.]+)\s*,\s*120\s*\)",
                 "substr(strftime('%Y-%m-%d %H:%M:%S', $2), 1, $1)", Opc);
             sql = Regex.Replace(sql, @"scope_identity\s*\(\s*\)", "last_insert_rowid()", Opc);
             sql = Regex.Replace(sql, @"\)\s*(SELECT\s+CAST\s*\(\s*last_insert_rowid)", "); $1", Opc);
@@ -28,7 +28,7 @@ namespace SqlServer
             foreach (string sentencia in Separar(sql))
             {
                 string s = sentencia;
-                Match top = Regex.Match(s, @"^\s*SELECT\s+TOP\s*\(?\s*(\d+)\s*\)?", Opc);
+                Match top = Regex.Match(s, @"^\s*SELECT\s+TOP\s+(\d+)", Opc);
                 if (top.Success)
                     s = "SELECT " + s.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
                 sentencias.Add(s);
