@@ -373,7 +373,7 @@ namespace Fichas.Presentacion
         #region MOSTRAR MENSAJES
         public void MostrarMensaje(List<Control.Error> errores)
         {
-            ScriptManager.RegisterStartupScript(Page, Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje')", true);
+            ScriptManager.RegisterStartupScript(Page, Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje');", true);
 
         }
 

@@ -10,6 +10,7 @@
 </head>
 <body>
     <form id="form" runat="server">
+        <asp:ScriptManager ID="ScriptManager1" runat="server" />
         <h1>Datos de la ficha</h1>
         <% var medico = buscar_persona(medico_.fimeCodigo); %>
         <table class="ficha">

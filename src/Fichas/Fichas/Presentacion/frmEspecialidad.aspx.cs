@@ -490,7 +490,7 @@ namespace Fichas.Presentacion
         }
         public void MostrarMensaje(List<Fichas.Control.Error> errores)
         {
-            ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje')", true);
+            ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje');", true);
         }
     }
 }

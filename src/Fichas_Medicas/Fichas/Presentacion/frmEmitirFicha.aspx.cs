@@ -384,7 +384,7 @@ namespace Fichas.Presentacion
 
         public void MostrarMensaje(List<Control.Error> errores)
         {
-            ScriptManager.RegisterStartupScript(Page, Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + Control.Tools.VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje')", true);
+            ScriptManager.RegisterStartupScript(Page, Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + Control.Tools.VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje');", true);
         }
 
         #endregion [ Metodos ]

@@ -173,7 +173,7 @@ namespace Fichas.Presentacion
 
         public void MostrarMensaje(List<Error> errores)
         {
-            ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje')", true);
+            ScriptManager.RegisterStartupScript(this.Page, this.Page.GetType(), "Debe Seleccionar una Especialidad", "jAlert('" + VariablesEstaticas.ConvertirAcadena(errores) + "', 'Mensaje');", true);
         }
     }
 }
