@@ -7,9 +7,9 @@ namespace Fichas.Tests
         // La cookie de Forms authentication (.MONOAUTH en Mono, .ASPXAUTH en .NET).
         static bool Autenticado(string cookie) => cookie.EndsWith("AUTH");
 
-        static void Registrar(Navegador n, string usuario, string clave)
+        static void Registrar(Navegador n, string usuario, string clave, string volver = "/About.aspx")
         {
-            n.Get("/Account/Register.aspx?ReturnUrl=%2FAbout.aspx");
+            n.Get("/Account/Register.aspx?ReturnUrl=" + Uri.EscapeDataString(volver));
             n.Post(new()
             {
                 [n.Campo("UserName")] = usuario, [n.Campo("Password")] = clave, [n.Campo("ConfirmPassword")] = clave,
@@ -34,6 +34,12 @@ namespace Fichas.Tests
             Assert.Contains(n.Cookies(), Autenticado);
             n.Get("/Account/Login.aspx?ReturnUrl=%2FAbout.aspx");
             Assert.Contains("href=\"Register.aspx?ReturnUrl=%2fAbout.aspx\"", n.Html);
+
+            // Una direccion de otro sitio no se sigue: vuelve al inicio de este.
+            Navegador otro = new Navegador();
+            Registrar(otro, Usuario + "x", "clave123", "http://localhost:" + new Uri(Navegador.Sitio).Port + "/About.aspx");
+            Assert.Equal(new Uri(Navegador.Sitio).Host, otro.Url.Host);
+            Assert.Equal("/Presentacion/frmIniciarSession.aspx", otro.Url.AbsolutePath);
         }
 
         [Fact]

@@ -12,7 +12,10 @@ namespace Fichas.Account
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            this.RegisterUser.ContinueDestinationPageUrl = this.Request.QueryString["ReturnUrl"];
+            // Solo se vuelve a una direccion de este sitio ("/..." o "~/..."; no "//otro" ni "/\otro").
+            string str = this.Request.QueryString["ReturnUrl"];
+            if (str != null && (str.StartsWith("~/") || (str.StartsWith("/") && !str.StartsWith("//") && !str.StartsWith("/\\"))))
+                this.RegisterUser.ContinueDestinationPageUrl = str;
         }
 
         protected void RegisterUser_CreatedUser(object sender, EventArgs e)
