@@ -51,5 +51,13 @@ namespace Fichas.Tests
             Assert.Equal("No puede obtener ficha de esta especialidad, hasta no transcurridos los dias limite de la ultima Ficha",
                 Alerta(Elegir("M-1009", "9999", "3").Html));
         }
+
+        [Fact]
+        public void Pediatria_cuenta_la_edad_hasta_el_cumpleanos_y_no_solo_por_el_anio()
+        {
+            // 14 años hoy (LimiteMayorDeEdad), cumple 15 manana.
+            Base.Ejecutar($"UPDATE afAfiliado SET afafiFechaNacimiento = '{DateTime.Today.AddYears(-15).AddDays(1):yyyy-MM-dd} 00:00:00' WHERE afafiCodigo = 1021");
+            Assert.Equal("/Presentacion/frmHorarios.aspx", Elegir("M-1021", "1021", "2").Url.AbsolutePath);
+        }
     }
 }

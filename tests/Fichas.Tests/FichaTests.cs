@@ -88,5 +88,23 @@ namespace Fichas.Tests
             Assert.Equal(1, Contar("FROM fiServicio WHERE fiserMedico = 108"));
             Assert.Equal(1, Contar("FROM fiFicha f, fiServicio s WHERE f.fifiServicio = s.fiserCodigo AND s.fiserMedico = 108"));
         }
+
+        [Fact]
+        public void La_hora_de_presentacion_reparte_los_minutos_que_deja_un_bloqueo_de_media_hora()
+        {
+            // Medico 103: 08:00-12:00, 10 cupos; el bloqueo de 08:00 a 08:30 quita 1: 210 minutos / 9 = 23.
+            Base.Ejecutar($"INSERT INTO fiBloqueo (fibloMedico, fibloFecha, fibloHoraInicio, fibloHorafin, fibloCantidadFichas, fibloObservacion) VALUES (103, '{DateTime.Today:yyyy-MM-dd} 00:00:00', '08:00:00', '08:30:00', 1, 'Reunion')");
+            Base.Ficha(1099, 1099, 103, 0, "A");
+            Assert.Equal("08:23", Celda(new Navegador().Get(DatosFicha(1001, 103, 3, 2)), "hora-presentacion"));
+        }
+
+        [Fact]
+        public void Un_estudiante_en_modo_DIA_pide_solo_el_horario_de_hoy_y_hasta_la_hora_de_inicio()
+        {
+            string html = Horarios("M-1020", "1020", "1").Html;
+            // Asegurados en NORMAL, estudiantes en DIA: el horario de otro dia no se ofrece al estudiante, ni el
+            // del medico 104, que empezo a las 00:00 (aunque termina a las 23:59:59).
+            Assert.Equal(new[] { "101, " + Hoy }, Regex.Matches(html, @"elegirHorario\((\d+, \d+),").Select(m => m.Groups[1].Value).ToArray());
+        }
     }
 }

@@ -12,6 +12,8 @@ INSERT INTO adPersona (adperCodigo, adperCodigoAlternativo, adperNombre, adperNo
     (1011, 'A1011', 'Rosa', 'Rosa Chavez Parada', 'Parada', 'Chavez', 'A', '1011'),
     (1012, 'A1012', 'Hugo', 'Hugo Melgar Antelo', 'Antelo', 'Melgar', 'A', '1012'),
     (1013, 'A1013', 'Elena', 'Elena Montano Cuellar', 'Cuellar', 'Montano', 'A', '1013'),
+    (1020, 'A1020', 'Nora', 'Nora Vargas Pena', 'Pena', 'Vargas', 'A', '1020'),
+    (1021, 'A1021', 'Tomas', 'Tomas Perez Aguilar', 'Aguilar', 'Perez', 'A', '1021'),
     (101, 'M101', 'Roberto', 'Dr. Roberto Arce Gil', 'Gil', 'Arce', 'A', '101'),
     (103, 'M103', 'Silvia', 'Dra. Silvia Ortiz Lara', 'Lara', 'Ortiz', 'A', '103'),
     (104, 'M104', 'Mario', 'Dr. Mario Nava Cruz', 'Cruz', 'Nava', 'A', '104'),
@@ -29,12 +31,15 @@ INSERT INTO afAfiliado (afafiCodigo, afafiDepartamento, afafiCiudad, afafiFechaN
     (1010, 7, 'Santa Cruz', '1988-07-07', 2, '2010-01-01', NULL, 'M-1010', 1, 'R1010', 'T', 1, 0, 1010, 'A'),
     (1011, 7, 'Santa Cruz', '1987-08-08', 2, '2010-01-01', NULL, 'M-1011', 1, 'R1011', 'T', 1, 0, 1011, 'A'),
     (1012, 7, 'Santa Cruz', '1983-10-10', 3, '2010-01-01', NULL, 'M-1012', 1, 'R1012', 'T', 1, 0, 1012, 'A'),
-    (1013, 7, 'Santa Cruz', '1984-11-11', 2, '2010-01-01', NULL, 'M-1013', 1, 'R1013', 'T', 1, 0, 1013, 'A');
+    (1013, 7, 'Santa Cruz', '1984-11-11', 2, '2010-01-01', NULL, 'M-1013', 1, 'R1013', 'T', 1, 0, 1013, 'A'),
+    (1020, 7, 'Santa Cruz', '2004-03-03', 2, '2022-01-01', NULL, 'M-1020', 1, 'R1020', 'E', 1, 0, 1020, 'A'),
+    (1021, 7, 'Santa Cruz', '2012-01-01', 3, '2012-02-01', NULL, 'M-1021', 2, 'R1021', 'B', 1, 3, 1001, 'A');
 
 INSERT INTO afContrato (afcontAfiliado, afcontFechaVencimiento, afcontEstado) VALUES
     (1001, '2099-12-31', 'A'), (1003, '2020-01-31', 'A'), (1004, '2099-12-31', 'A'), (1005, '2099-12-31', 'A'),
     (1006, '2099-12-31', 'A'), (1008, '2099-12-31', 'A'), (1009, '2099-12-31', 'A'), (1010, '2099-12-31', 'A'),
-    (1011, '2099-12-31', 'A'), (1012, '2099-12-31', 'A'), (1013, '2099-12-31', 'A');
+    (1011, '2099-12-31', 'A'), (1012, '2099-12-31', 'A'), (1013, '2099-12-31', 'A'),
+    (1020, '2099-12-31', 'A'), (1021, '2099-12-31', 'A');
 
 -- 4 inactiva y 5 fuera de la web: no se listan; 6 no tiene horarios.
 INSERT INTO fiEspecialidad (fiespCodigo, fiespDescripcion, fiespEstado, fiespWeb, fiespBiometrico) VALUES
@@ -44,6 +49,9 @@ INSERT INTO fiEspecialidad (fiespCodigo, fiespDescripcion, fiespEstado, fiespWeb
 
 UPDATE fiParametros SET fipaValor = '2' WHERE fipaNombre = 'EspecialidadesMenoresDeEdad';
 UPDATE fiParametros SET fipaValor = '3' WHERE fipaNombre = 'EspecialidadesSexoFemenino';
+-- Estudiantes en modo DIA: piden el mismo dia, desde las 00:00 hasta la hora de inicio de la atencion.
+UPDATE fiParametros SET fipaValor = 'DIA' WHERE fipaNombre = 'TipoHorarioInternetEstudiantes';
+UPDATE fiParametros SET fipaValor = '00:00:00' WHERE fipaNombre IN ('HorarioInicioInternetEstudiantesDia', 'MinAtencionAntesInternetEstudiantesDia');
 
 INSERT INTO fiMedico (fimeCodigo, fimeRegMedico, fimeEstado, fimeHorLibre, fimeAtencion, fimeEspecialidad, usr, fhr) VALUES
     (101, 'RM-101', 'A', 'N', 'C', 1, 'admin', '20100101 00:00:00'),
@@ -66,3 +74,10 @@ FROM (SELECT 0 AS dia UNION SELECT 1 UNION SELECT 2 UNION SELECT 3 UNION SELECT 
       UNION SELECT 1, 102, 10, 7, '00:00:00' UNION SELECT 2, 103, 10, 7, '00:00:00'
       UNION SELECT 2, 104, 10, 0, '23:59:59' UNION SELECT 2, 107, 10, 7, '00:00:00'
       UNION SELECT 1, 108, 2, 7, '00:00:00') h;
+
+-- Horarios de estudiantes (E): el del medico 101 empieza a las 23:59:59 (abierto todo el dia en modo DIA);
+-- el del medico 104 empieza a las 00:00:00 (ya empezado: cerrado).
+INSERT INTO fiHorario (fihoCodigoConsultorio, fihoCodigoMedico, fihoDia, fihoTurno, fihoHoraI, fihoHoraF, fihoCupo, fihoCupoAd, fihoDiasAntesIni, fihoHoraIniFichas, fihoDiasAntesFin, fihoHoraFinFichas, fihoTipoAsegurado)
+SELECT c, m, d.dia, 1, hi, '23:59:59', 10, 0, 0, '00:00:00', 0, '23:59:59', 'E'
+FROM (SELECT 0 AS dia UNION SELECT 1 UNION SELECT 2 UNION SELECT 3 UNION SELECT 4 UNION SELECT 5 UNION SELECT 6) d,
+     (SELECT 1 AS c, 101 AS m, '23:59:59' AS hi UNION SELECT 2, 104, '00:00:00') h;

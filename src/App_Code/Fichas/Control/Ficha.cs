@@ -208,8 +208,8 @@ namespace Fichas.Control.Fichas
 			TimeSpan hora;
             DateTime inicio_solicitud = new DateTime();
             DateTime fin_solicitud = new DateTime();
-            inicio_solicitud = chorario.obtener_horario_fechahora_inicio_solicitud(horario_, fin_solicitud);
-            fin_solicitud = chorario.obtener_horario_fechahora_fin_solicitud(horario_, fin_solicitud);
+            inicio_solicitud = chorario.obtener_horario_fechahora_inicio_solicitud(horario_, fecha_solicitud);
+            fin_solicitud = chorario.obtener_horario_fechahora_fin_solicitud(horario_, fecha_solicitud);
             Bloqueo bloqueo = cbloqueo.buscarPorMedicoFecha(horario_.fihoCodigoMedico, fecha_solicitud, horario_.fihoHoraI, horario_.fihoHoraF);//atencion agregue horario al bloque 20131223
             ficha_ = cficha.obtener_ultima_fichasolicitada(horario_.fihoCodigoMedico, codigo_especialidad,
                 horario_.fihoDia, horario_.fihoTurno, inicio_solicitud, fin_solicitud);
@@ -239,7 +239,7 @@ namespace Fichas.Control.Fichas
             {//si existe un bloqueo se le resta la cantidad de fichas que se va a solicitar
                cantidad_fichas -= bloqueo.fibloCantidadFichas;
             }
-            minutos_adicionar = ((horafin - horainicio).Hours * 60) / cantidad_fichas;
+            minutos_adicionar = (int)(horafin - horainicio).TotalMinutes / cantidad_fichas;
             if (ficha_ == null)
             {//si no existe fichas se retorna la hora de inicio los minutos
 				hora = horainicio;

@@ -113,7 +113,7 @@ namespace Fichas.Control.Fichas
             DateTime fecha_hora_fin_fichas_horario = obtener_horario_fechahora_fin_solicitud(horario_, fecha_solicitud);
             Parametros pmTipoHorario = new Parametros();
             CParametros cpmTipoHorario = new CParametros();
-            pmTipoHorario = cpmTipoHorario.obtener_parametro(VariablesEstaticas.TIPOHORARIOINTERNET);
+            pmTipoHorario = cpmTipoHorario.obtener_parametro(horario_.fihoTipoAsegurado == "A" ? VariablesEstaticas.TIPOHORARIOINTERNET : VariablesEstaticas.TIPOHORARIOINTERNETESTUDIANTES);
 
 
             if (pmTipoHorario.fipaValor == VariablesEstaticas.NORMAL)
@@ -243,7 +243,7 @@ namespace Fichas.Control.Fichas
                     TimeSpan minutosantes = TimeSpan.Parse(pmMinAntesInternetDia.fipaValor);
                     TimeSpan horainicio = TimeSpan.Parse(pmHorarioInternetDia.fipaValor);
                     DateTime fecha_hoy = DateTime.Now;
-                    fecha_fin = fecha_hoy.Date.Add(horario_.fihoHoraF) - minutosantes;
+                    fecha_fin = fecha_hoy.Date.Add(horario_.fihoHoraI) - minutosantes;
                 }
             }
           return fecha_fin;  

@@ -41,6 +41,7 @@ namespace Fichas.Control.Fichas
 
             // Se calcula la edad del afiliado
             int edad = DateTime.Today.Year - afiliado.afafiFechaNacimiento.Year;
+            if (afiliado.afafiFechaNacimiento.Date > DateTime.Today.AddYears(-edad)) edad--; // aun no cumple este año
 
             // Se varifica que sea una especialidad de pediatria
             if(this.es_pediatria() == true)
