@@ -106,5 +106,49 @@ namespace Fichas.Tests
             // del medico 104, que empezo a las 00:00 (aunque termina a las 23:59:59).
             Assert.Equal(new[] { "101, " + Hoy }, Regex.Matches(html, @"elegirHorario\((\d+, \d+),").Select(m => m.Groups[1].Value).ToArray());
         }
+
+        [Fact]
+        public void Dos_usuarios_a_la_vez_Emitir_y_validar_horario_usan_los_datos_de_cada_uno()
+        {
+            Navegador raul = Horarios("M-1014", "1014", "1");
+            Navegador sara = Horarios("M-1015", "1015", "1");
+            Base.Ficha(1014, 1014, 102, 0, "A"); // Raul saca otra por caja mientras tanto
+            sara.Get(DatosFicha(1015, 102, 2, 1));
+            raul.Get(DatosFicha(1014, 102, 2, 1));
+            sara.Post(new() { ["btnEmitirFicha"] = "Emitir ficha" });
+            Assert.Equal("/Presentacion/frmEmitirFicha.aspx", sara.Url.AbsolutePath);
+            Assert.Contains("Sara Quiroga Lima", sara.Html);
+            raul.Post(new() { ["btnEmitirFicha"] = "Emitir ficha" });
+            Assert.Contains($"jAlert('El Asegurado ya tiene 1  ficha para el {Navegador.Hoy}<br>', 'Mensaje');", raul.Html);
+            Assert.Contains("Raul Ibanez Toledo", raul.Html);
+
+            // Otro usuario abre los horarios de manana: el WebMethod de Raul sigue contando sus fichas de hoy.
+            raul.Get($"/Presentacion/frmHorarios.aspx?especialidad=2&afiliado=1014&fecha={Navegador.Hoy}");
+            sara.Get($"/Presentacion/frmHorarios.aspx?especialidad=2&afiliado=1015&fecha={DateTime.Today.AddDays(1):dd/MM/yyyy}");
+            Assert.Equal("{\"d\":\"El asegurado ya tiene 1 ficha con el mismo médico, porfavor seleccione otro.\"}",
+                raul.PostJson("/Presentacion/frmHorarios.aspx/validar_horario", "{\"titular\":\"1014\",\"medico\":102}"));
+        }
+
+        [Fact]
+        public void Con_pedidos_simultaneos_de_dos_usuarios_cada_pagina_muestra_los_datos_de_su_usuario()
+        {
+            string fecha = Navegador.Hoy;
+            var paginas = new (string url, string propio)[]
+            {
+                ($"/Presentacion/frmEspecialidad.aspx?afiliado=1001&fechaconsulta={fecha}", "Juan Perez Rojas"),
+                ($"/Presentacion/frmEspecialidad.aspx?afiliado=1010&fechaconsulta={fecha}", "Ana Rivero Salvatierra"),
+                ($"/Presentacion/frmHorarios.aspx?especialidad=1&afiliado=1001&fecha={fecha}", "Juan Perez Rojas"),
+                ($"/Presentacion/frmHorarios.aspx?especialidad=1&afiliado=1010&fecha={fecha}", "Ana Rivero Salvatierra"),
+                (DatosFicha(1001, 103, 3, 2), "Juan Perez Rojas"),
+                (DatosFicha(1010, 103, 3, 2), "Ana Rivero Salvatierra"),
+                // Contrato vencido, y un horario que no se abre (sin motivo que mostrar).
+                ($"/Presentacion/frmEmitirFicha.aspx?_afiliado=1003&_especialidad=1&_medico=101&_consultorio=1&_dia={Hoy}&_turno=1&fecha_sol={fecha}", "<div class=\"errores\">Contrato no vigente<br></div>"),
+                ($"/Presentacion/frmEmitirFicha.aspx?_afiliado=1001&_especialidad=1&_medico=104&_consultorio=2&_dia={Hoy}&_turno=1&fecha_sol={fecha}", "<div class=\"errores\"></div>"),
+            };
+            string[] mal = Enumerable.Range(0, 80).AsParallel().WithDegreeOfParallelism(16)
+                .Select(i => paginas[i % paginas.Length])
+                .Where(p => !new Navegador().Get(p.url).Contains(p.propio)).Select(p => p.url).ToArray();
+            Assert.Empty(mal);
+        }
     }
 }

@@ -12,6 +12,8 @@ INSERT INTO adPersona (adperCodigo, adperCodigoAlternativo, adperNombre, adperNo
     (1011, 'A1011', 'Rosa', 'Rosa Chavez Parada', 'Parada', 'Chavez', 'A', '1011'),
     (1012, 'A1012', 'Hugo', 'Hugo Melgar Antelo', 'Antelo', 'Melgar', 'A', '1012'),
     (1013, 'A1013', 'Elena', 'Elena Montano Cuellar', 'Cuellar', 'Montano', 'A', '1013'),
+    (1014, 'A1014', 'Raul', 'Raul Ibanez Toledo', 'Toledo', 'Ibanez', 'A', '1014'),
+    (1015, 'A1015', 'Sara', 'Sara Quiroga Lima', 'Lima', 'Quiroga', 'A', '1015'),
     (1020, 'A1020', 'Nora', 'Nora Vargas Pena', 'Pena', 'Vargas', 'A', '1020'),
     (1021, 'A1021', 'Tomas', 'Tomas Perez Aguilar', 'Aguilar', 'Perez', 'A', '1021'),
     (101, 'M101', 'Roberto', 'Dr. Roberto Arce Gil', 'Gil', 'Arce', 'A', '101'),
@@ -32,14 +34,16 @@ INSERT INTO afAfiliado (afafiCodigo, afafiDepartamento, afafiCiudad, afafiFechaN
     (1011, 7, 'Santa Cruz', '1987-08-08', 2, '2010-01-01', NULL, 'M-1011', 1, 'R1011', 'T', 1, 0, 1011, 'A'),
     (1012, 7, 'Santa Cruz', '1983-10-10', 3, '2010-01-01', NULL, 'M-1012', 1, 'R1012', 'T', 1, 0, 1012, 'A'),
     (1013, 7, 'Santa Cruz', '1984-11-11', 2, '2010-01-01', NULL, 'M-1013', 1, 'R1013', 'T', 1, 0, 1013, 'A'),
+    (1014, 7, 'Santa Cruz', '1986-12-12', 3, '2010-01-01', NULL, 'M-1014', 1, 'R1014', 'T', 1, 0, 1014, 'A'),
+    (1015, 7, 'Santa Cruz', '1989-02-14', 2, '2010-01-01', NULL, 'M-1015', 1, 'R1015', 'T', 1, 0, 1015, 'A'),
     (1020, 7, 'Santa Cruz', '2004-03-03', 2, '2022-01-01', NULL, 'M-1020', 1, 'R1020', 'E', 1, 0, 1020, 'A'),
     (1021, 7, 'Santa Cruz', '2012-01-01', 3, '2012-02-01', NULL, 'M-1021', 2, 'R1021', 'B', 1, 3, 1001, 'A');
 
 INSERT INTO afContrato (afcontAfiliado, afcontFechaVencimiento, afcontEstado) VALUES
     (1001, '2099-12-31', 'A'), (1003, '2020-01-31', 'A'), (1004, '2099-12-31', 'A'), (1005, '2099-12-31', 'A'),
     (1006, '2099-12-31', 'A'), (1008, '2099-12-31', 'A'), (1009, '2099-12-31', 'A'), (1010, '2099-12-31', 'A'),
-    (1011, '2099-12-31', 'A'), (1012, '2099-12-31', 'A'), (1013, '2099-12-31', 'A'),
-    (1020, '2099-12-31', 'A'), (1021, '2099-12-31', 'A');
+    (1011, '2099-12-31', 'A'), (1012, '2099-12-31', 'A'), (1013, '2099-12-31', 'A'), (1014, '2099-12-31', 'A'),
+    (1015, '2099-12-31', 'A'), (1020, '2099-12-31', 'A'), (1021, '2099-12-31', 'A');
 
 -- 4 inactiva y 5 fuera de la web: no se listan; 6 no tiene horarios.
 INSERT INTO fiEspecialidad (fiespCodigo, fiespDescripcion, fiespEstado, fiespWeb, fiespBiometrico) VALUES

@@ -16,19 +16,20 @@ namespace Fichas.Presentacion
     public partial class frmDatosFicha : System.Web.UI.Page
     {
 
-        public static List<Control.Error> listListaErrores;
-        public static Especialidad especialidad_;
-        public static Medico medico_;
-        public static Afiliado afiliado_;
-        public static Persona persona_;
-        public static Horario horario_;
-        public static Consultorio consultorio_;
-        public static Persona titular_;
-        public static TimeSpan hora_atencion_;
-        public static TimeSpan hora_presentacion_;
-        public static DateTime fecha_atencion_;
-        public static DateTime fecha_presentacion_;
-        public static DateTime fecha_solicitud_;
+        public List<Control.Error> listListaErrores;
+        // Lo que la primera carga deja para el postback (Emitir) va en la sesion de cada usuario.
+        public Especialidad especialidad_ { get { return (Especialidad)Session["especialidad_"]; } set { Session["especialidad_"] = value; } }
+        public Medico medico_ { get { return (Medico)Session["medico_"]; } set { Session["medico_"] = value; } }
+        public Afiliado afiliado_ { get { return (Afiliado)Session["afiliado"]; } set { Session["afiliado"] = value; } }
+        public Persona persona_ { get { return (Persona)Session["persona_"]; } set { Session["persona_"] = value; } }
+        public Horario horario_ { get { return (Horario)Session["horario"]; } set { Session["horario"] = value; } }
+        public Consultorio consultorio_ { get { return (Consultorio)Session["consultorio_"]; } set { Session["consultorio_"] = value; } }
+        public Persona titular_ { get { return (Persona)Session["titular_"]; } set { Session["titular_"] = value; } }
+        public TimeSpan hora_atencion_ { get { return (TimeSpan)(Session["hora_atencion_"] ?? new TimeSpan()); } set { Session["hora_atencion_"] = value; } }
+        public TimeSpan hora_presentacion_ { get { return (TimeSpan)(Session["hora_presentacion_"] ?? new TimeSpan()); } set { Session["hora_presentacion_"] = value; } }
+        public DateTime fecha_atencion_ { get { return Convert.ToDateTime(Session["fecha_atencion_"]); } set { Session["fecha_atencion_"] = value; } }
+        public DateTime fecha_presentacion_ { get { return Convert.ToDateTime(Session["fecha_presentacion_"]); } set { Session["fecha_presentacion_"] = value; } }
+        public DateTime fecha_solicitud_ { get { return Convert.ToDateTime(Session["fecha_solicitud_"]); } set { Session["fecha_solicitud_"] = value; } }
         public int nro_ficha_;
 
         protected void Page_Load(object sender, EventArgs e)

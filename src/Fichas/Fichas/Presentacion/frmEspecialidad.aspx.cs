@@ -21,9 +21,9 @@ namespace Fichas.Presentacion
     public partial class frmEspecialidad : System.Web.UI.Page
     {
         public List<Fichas.Control.Error> listListaErrores;
-        public static Fichas.Datos.Afiliados.Afiliado afiliado_;
-        public static Fichas.Datos.Administracion.Persona persona_;
-        public static DateTime fecha_solicitd;
+        public Fichas.Datos.Afiliados.Afiliado afiliado_;
+        public Fichas.Datos.Administracion.Persona persona_;
+        public DateTime fecha_solicitd;
 
         protected void Page_Load(object sender, EventArgs e)
         {

@@ -20,24 +20,24 @@ namespace Fichas.Presentacion
     {
         #region [ Atributos ]
 
-        public static List<Control.Error> listListaErrores;
-        public static Datos.Fichas.Servicio servicio_;
-        public static Datos.Fichas.Ficha ficha_;
-        public static Datos.Fichas.Especialidad especialidad_;
-        public static Datos.Fichas.Medico medico_;
-        public static Datos.Afiliados.Afiliado afiliado_;
-        public static Datos.Administracion.Persona persona_;
-        public static Datos.Fichas.Horario horario_;
-        public static Datos.Fichas.Consultorio consultorio_;
+        public List<Control.Error> listListaErrores;
+        public Datos.Fichas.Servicio servicio_;
+        public Datos.Fichas.Ficha ficha_;
+        public Datos.Fichas.Especialidad especialidad_;
+        public Datos.Fichas.Medico medico_;
+        public Datos.Afiliados.Afiliado afiliado_;
+        public Datos.Administracion.Persona persona_;
+        public Datos.Fichas.Horario horario_;
+        public Datos.Fichas.Consultorio consultorio_;
 
-        public static Datos.Administracion.Persona titular_;
+        public Datos.Administracion.Persona titular_;
 
-        public static TimeSpan hora_pre_;
-        public static TimeSpan hora_at_;
-        public static int nro_ficha_;
-        public static DateTime fecha_presentacion_;
-        public static DateTime fecha_atencion_;
-        public static DateTime fecha_solicitud_;
+        public TimeSpan hora_pre_;
+        public TimeSpan hora_at_;
+        public int nro_ficha_;
+        public DateTime fecha_presentacion_;
+        public DateTime fecha_atencion_;
+        public DateTime fecha_solicitud_;
 
         #endregion [ Atributos ]
 

@@ -11,6 +11,7 @@ namespace Fichas.Presentacion
     using Newtonsoft.Json;
     using System;
     using System.Collections.Generic;
+    using System.Web;
     using System.Web.Services;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
@@ -26,15 +27,16 @@ namespace Fichas.Presentacion
 
         protected System.Web.UI.WebControls.TextBox txtPaciente;
 
-        public static List<Error> listListaErrores;
+        public List<Error> listListaErrores;
 
-        public static Afiliado afiliado;
+        public Afiliado afiliado;
 
-        public static Persona persona;
+        public Persona persona;
 
-        public static Especialidad especialidad;
+        public Especialidad especialidad;
 
-        public static DateTime fecha_solicitud;
+        // En la sesion de cada usuario: la lee tambien el WebMethod validar_horario, que llega en otra peticion.
+        public static DateTime fecha_solicitud { get { return Convert.ToDateTime(HttpContext.Current.Session["fecha_solicitud"]); } set { HttpContext.Current.Session["fecha_solicitud"] = value; } }
 
         protected void Page_Load(object sender, EventArgs e)
         {
@@ -99,7 +101,7 @@ namespace Fichas.Presentacion
             }
         }
 
-        [WebMethod(EnableSession = false)]
+        [WebMethod(EnableSession = true)]
         public static string validar_horario(string titular, string medico)
         {
             string result = "";
