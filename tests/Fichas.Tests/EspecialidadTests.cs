@@ -50,6 +50,8 @@ namespace Fichas.Tests
             Base.Ficha(1009, 1009, 104, 1, "N");
             Assert.Equal("No puede obtener ficha de esta especialidad, hasta no transcurridos los dias limite de la ultima Ficha",
                 Alerta(Elegir("M-1009", "9999", "3").Html));
+            // Odontologia (7) esta en ExcepcionLimiteEspecialidades: se puede dentro de los dias limite.
+            Assert.Equal("/Presentacion/frmHorarios.aspx", Elegir("M-1009", "9999", "7").Url.AbsolutePath);
         }
 
         [Fact]

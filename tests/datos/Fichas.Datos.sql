@@ -53,6 +53,7 @@ INSERT INTO fiEspecialidad (fiespCodigo, fiespDescripcion, fiespEstado, fiespWeb
 
 UPDATE fiParametros SET fipaValor = '2' WHERE fipaNombre = 'EspecialidadesMenoresDeEdad';
 UPDATE fiParametros SET fipaValor = '3' WHERE fipaNombre = 'EspecialidadesSexoFemenino';
+UPDATE fiParametros SET fipaValor = '7' WHERE fipaNombre = 'ExcepcionLimiteEspecialidades';
 -- Estudiantes en modo DIA: piden el mismo dia, desde las 00:00 hasta la hora de inicio de la atencion.
 UPDATE fiParametros SET fipaValor = 'DIA' WHERE fipaNombre = 'TipoHorarioInternetEstudiantes';
 UPDATE fiParametros SET fipaValor = '00:00:00' WHERE fipaNombre IN ('HorarioInicioInternetEstudiantesDia', 'MinAtencionAntesInternetEstudiantesDia');

@@ -91,6 +91,7 @@ namespace Fichas.Presentacion
                 Fichas.Control.Error error = new Control.Error();
                 error.mensaje = ex.Message;
                 listListaErrores.Add(error);
+                MostrarMensaje(listListaErrores);
                 return lista;
             }
         }
@@ -297,15 +298,12 @@ namespace Fichas.Presentacion
             }
             else {
 
-                //dentro de los dias limite solo puede obtener ficha de la misma especialidad
+                //dentro de los dias limite solo puede obtener ficha de la misma especialidad, o si una de las dos esta en la excepcion
                 if (!(especialidad != Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim())
                     && !especialidadesParada.Contains(Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim()))
                     && !especialidadesParada.Contains(especialidad)))
                 {
-                    if (especialidad == Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim()))
-                    {
-                        pasa = true;
-                    }
+                    pasa = true;
                 }
             }
             return pasa;
