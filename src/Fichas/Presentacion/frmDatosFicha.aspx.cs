@@ -295,7 +295,7 @@ namespace Fichas.Presentacion
                 {
                     if (cafiliado.matricula_es_valido(matricula_paciente, codigo_paciente))
                     {
-                        if (cafiliado.credencial_es_vigente(codigo_paciente, DateTime.Today))
+                        if (cafiliado.credencial_es_vigente(codigo_paciente, fecha_solicitud_))
                         {
                             if (cantidad_asegurado < fichasasegurado)
                             {

@@ -128,7 +128,7 @@ namespace Fichas.Presentacion
 
                         if (clave_valida)
                         {
-                            if (objAfiliado.credencial_es_vigente(codigo_paciente, System.DateTime.Today))
+                            if (objAfiliado.credencial_es_vigente(codigo_paciente, fecha))
                             {
                                 if (cfichas_consulta_dia < i_fichas_asegurado_1)
                                 {       

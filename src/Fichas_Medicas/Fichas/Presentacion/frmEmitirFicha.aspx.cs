@@ -288,7 +288,7 @@ namespace Fichas.Presentacion
                 {
                     if (Ciafiliado.matricula_es_valido(matricula_paciente, codigo_paciente))
                     {
-                        if (Ciafiliado.credencial_es_vigente(codigo_paciente, DateTime.Today))
+                        if (Ciafiliado.credencial_es_vigente(codigo_paciente, fecha_solicitud_))
                         {
                             if (catidad_asegurado < parametro_valueA)
                             {
