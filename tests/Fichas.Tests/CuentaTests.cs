@@ -4,6 +4,9 @@ namespace Fichas.Tests
     {
         static readonly string Usuario = "usuario" + DateTime.Now.Ticks;
 
+        // Otro sitio (otro host) para ReturnUrl: no se lo debe seguir.
+        static readonly string OtroSitio = "http://localhost:" + new Uri(Navegador.Sitio).Port + "/About.aspx";
+
         // La cookie de Forms authentication (.MONOAUTH en Mono, .ASPXAUTH en .NET).
         static bool Autenticado(string cookie) => cookie.EndsWith("AUTH");
 
@@ -17,10 +20,10 @@ namespace Fichas.Tests
             });
         }
 
-        static Navegador Entrar(string usuario, string clave)
+        static Navegador Entrar(string usuario, string clave, string volver = null)
         {
             Navegador n = new Navegador();
-            n.Get("/Account/Login.aspx");
+            n.Get("/Account/Login.aspx" + (volver == null ? "" : "?ReturnUrl=" + Uri.EscapeDataString(volver)));
             n.Post(new() { [n.Campo("UserName")] = usuario, [n.Campo("Password")] = clave, [n.Campo("LoginButton")] = "Iniciar sesión" });
             return n;
         }
@@ -37,7 +40,7 @@ namespace Fichas.Tests
 
             // Una direccion de otro sitio no se sigue: vuelve al inicio de este.
             Navegador otro = new Navegador();
-            Registrar(otro, Usuario + "x", "clave123", "http://localhost:" + new Uri(Navegador.Sitio).Port + "/About.aspx");
+            Registrar(otro, Usuario + "x", "clave123", OtroSitio);
             Assert.Equal(new Uri(Navegador.Sitio).Host, otro.Url.Host);
             Assert.Equal("/Presentacion/frmIniciarSession.aspx", otro.Url.AbsolutePath);
         }
@@ -65,6 +68,10 @@ namespace Fichas.Tests
             Assert.Equal("/Account/ChangePasswordSuccess.aspx", n.Url.AbsolutePath);
             Assert.Contains(Entrar(Usuario, "nueva456").Cookies(), Autenticado);
             Assert.DoesNotContain(Entrar(Usuario, "clave123").Cookies(), Autenticado);
+
+            Navegador otro = Entrar(Usuario, "nueva456", OtroSitio);
+            Assert.Equal(new Uri(Navegador.Sitio).Host, otro.Url.Host);
+            Assert.Equal("/Presentacion/frmIniciarSession.aspx", otro.Url.AbsolutePath);
         }
 
         [Fact]

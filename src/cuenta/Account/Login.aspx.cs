@@ -12,5 +12,13 @@ namespace Fichas.Account
         {
             RegisterHyperLink.NavigateUrl = "Register.aspx?ReturnUrl=" + HttpUtility.UrlEncode(Request.QueryString["ReturnUrl"]);
         }
+
+        // El control Login de Mono sigue ReturnUrl sin mirar si es de este sitio: si no lo es, se va a DefaultUrl.
+        protected void LoginUser_LoggedIn(object sender, EventArgs e)
+        {
+            string url = Request.QueryString["ReturnUrl"];
+            if (url != null && !(url.StartsWith("~/") || (url.StartsWith("/") && !url.StartsWith("//") && !url.StartsWith("/\\"))))
+                Response.Redirect(System.Web.Security.FormsAuthentication.DefaultUrl);
+        }
     }
 }
