@@ -15,7 +15,6 @@ namespace Fichas.Datos.ConexionBD
 
         public Conexion()
         {
-            this.conString = new ConnectionStringSettings();
             this.conString = ConfigurationManager.ConnectionStrings["conString"];
             if (this.conString == null)
                 return;
@@ -24,15 +23,14 @@ namespace Fichas.Datos.ConexionBD
 
         public string insertar(string strNombreTabla, string strParametros, string strValores)
         {
-            string str = "";
-            string cmdText = " INSERT INTO " + strNombreTabla.ToString().Trim();
-            cmdText = cmdText + " (" + strParametros.ToString().Trim() + ") ";
+            string cmdText = " INSERT INTO " + strNombreTabla.Trim();
+            cmdText = cmdText + " (" + strParametros.Trim() + ") ";
             cmdText = cmdText + " VALUES (" + strValores + ") SELECT CAST(scope_identity() AS int) ;";
             try
             {
                 this.sqlConnection.Open();
                 this.sqlCommand = new SqlCommand(cmdText, this.sqlConnection);
-                return str = Convert.ToString(this.sqlCommand.ExecuteScalar());
+                return Convert.ToString(this.sqlCommand.ExecuteScalar());
             }
             finally
             {
@@ -43,32 +41,28 @@ namespace Fichas.Datos.ConexionBD
 
         public string modificar(string strNombreTabla, string strValores, string strWhere)
         {
-            string str1 = "";
-            string str2 = "UPDATE " + strNombreTabla.ToString().Trim() + " SET " + strValores.ToString().Trim() + " WHERE " + strWhere + ";";
-            string str3;
+            string cmdText = "UPDATE " + strNombreTabla.Trim() + " SET " + strValores.Trim() + " WHERE " + strWhere + ";";
             try
             {
                 this.sqlConnection.Open();
-                this.sqlCommand = new SqlCommand(str2, this.sqlConnection);
-                str3 = Convert.ToString((object)this.sqlCommand.ExecuteNonQuery());
+                this.sqlCommand = new SqlCommand(cmdText, this.sqlConnection);
+                return Convert.ToString(this.sqlCommand.ExecuteNonQuery());
             }
             finally
             {
                 this.sqlConnection.Close();
                 this.sqlConnection.Dispose();
             }
-            return str3;
         }
 
         public string eliminar(string strNombreTabla, string strWhere)
         {
-            string str = "";
             string cmdText = " DELETE FROM " + strNombreTabla.Trim() + " WHERE " + strWhere.Trim() + ";";
             try
             {
                 this.sqlConnection.Open();
                 this.sqlCommand = new SqlCommand(cmdText, this.sqlConnection);
-                return str = Convert.ToString(this.sqlCommand.ExecuteNonQuery());
+                return Convert.ToString(this.sqlCommand.ExecuteNonQuery());
             }
             finally
             {
@@ -79,15 +73,15 @@ namespace Fichas.Datos.ConexionBD
 
         public DataTable consultar(string strQuery, string strWhere)
         {
-            string str1 = strQuery.ToString().Trim();
-            string str2 = strWhere.ToString().Trim();
-            string cmdText = "";
+            string consulta = strQuery.Trim();
+            string condicion = strWhere.Trim();
+            string cmdText;
             try
             {
-                if (str2 == "")
-                    cmdText = str1;
+                if (condicion == "")
+                    cmdText = consulta;
                 else
-                    cmdText = str1 + " " + str2;
+                    cmdText = consulta + " " + condicion;
                 this.sqlCommand = new SqlCommand(cmdText, this.sqlConnection);
                 this.sqlConnection.Open();
                 this.sqlDataReader = this.sqlCommand.ExecuteReader();
