@@ -13,18 +13,18 @@ namespace Fichas.Account
         protected void Page_Load(object sender, EventArgs e)
         {
             // Solo se vuelve a una direccion de este sitio ("/..." o "~/..."; no "//otro" ni "/\otro").
-            string str = this.Request.QueryString["ReturnUrl"];
-            if (str != null && (str.StartsWith("~/") || (str.StartsWith("/") && !str.StartsWith("//") && !str.StartsWith("/\\"))))
-                this.RegisterUser.ContinueDestinationPageUrl = str;
+            string url = this.Request.QueryString["ReturnUrl"];
+            if (url != null && (url.StartsWith("~/") || (url.StartsWith("/") && !url.StartsWith("//") && !url.StartsWith("/\\"))))
+                this.RegisterUser.ContinueDestinationPageUrl = url;
         }
 
         protected void RegisterUser_CreatedUser(object sender, EventArgs e)
         {
             FormsAuthentication.SetAuthCookie(this.RegisterUser.UserName, false);
-            string str = this.RegisterUser.ContinueDestinationPageUrl;
-            if (string.IsNullOrEmpty(str))
-                str = "~/";
-            this.Response.Redirect(str);
+            string url = this.RegisterUser.ContinueDestinationPageUrl;
+            if (string.IsNullOrEmpty(url))
+                url = "~/";
+            this.Response.Redirect(url);
         }
     }
 }

@@ -48,15 +48,15 @@ namespace Fichas.Presentacion
             listListaErrores = new List<Error>();
             afiliado = new Afiliado();
             CAfiliado cAfiliado = new CAfiliado();
-            int num = Convert.ToInt32(this.Request.QueryString["afiliado"]);
-            afiliado = cAfiliado.buscar(num);
+            int codigo_afiliado = Convert.ToInt32(this.Request.QueryString["afiliado"]);
+            afiliado = cAfiliado.buscar(codigo_afiliado);
             persona = new Persona();
             CPersona cPersona = new CPersona();
-            persona = cPersona.buscar(num);
+            persona = cPersona.buscar(codigo_afiliado);
             especialidad = new Especialidad();
             CEspecialidad cEspecialidad = new CEspecialidad();
-            int num2 = Convert.ToInt32(this.Request.QueryString["especialidad"]);
-            especialidad = cEspecialidad.buscar(num2);
+            int codigo_especialidad = Convert.ToInt32(this.Request.QueryString["especialidad"]);
+            especialidad = cEspecialidad.buscar(codigo_especialidad);
             fecha_solicitud = default(DateTime);
             fecha_solicitud = Convert.ToDateTime(this.Request.QueryString["fecha"]);
             this.txtTitular.Text = Convert.ToString(afiliado.afafiTitular);
@@ -110,11 +110,11 @@ namespace Fichas.Presentacion
                 Ficha ficha = new Ficha();
                 CFicha cFicha = new CFicha();
                 CParametros cParametros = new CParametros();
-                int num = Convert.ToInt32(cParametros.obtener_parametro(VariablesEstaticas.FICHASPARAUNMEDICO).fipaValor);
-                int num2 = cFicha.cantidad_fichas_beneficiario_por_medico(Convert.ToInt32(titular), fecha_solicitud, Convert.ToInt32(medico));
-                if (num2 >= num)
+                int fichas_por_medico = Convert.ToInt32(cParametros.obtener_parametro(VariablesEstaticas.FICHASPARAUNMEDICO).fipaValor);
+                int cantidad_fichas = cFicha.cantidad_fichas_beneficiario_por_medico(Convert.ToInt32(titular), fecha_solicitud, Convert.ToInt32(medico));
+                if (cantidad_fichas >= fichas_por_medico)
                 {
-                    result = "El asegurado ya tiene " + num + " ficha con el mismo médico, porfavor seleccione otro.";
+                    result = "El asegurado ya tiene " + fichas_por_medico + " ficha con el mismo médico, porfavor seleccione otro.";
                 }
                 return result;
             }
@@ -154,9 +154,9 @@ namespace Fichas.Presentacion
                 {
                     return result;
                 }
-                int num = cHorario.cupos_disponibles_horario_web(horario, especialidad.fiespCodigo, VariablesEstaticas.OBTENER_FECHA_POR_DIA(horario.fihoDia));
-                int num2 = cHorario.cupos_disponibles_horario_sistema(horario, especialidad.fiespCodigo, VariablesEstaticas.OBTENER_FECHA_POR_DIA(horario.fihoDia));
-                if (num >= 1 && num2 >= 1)
+                int cupos_web = cHorario.cupos_disponibles_horario_web(horario, especialidad.fiespCodigo, VariablesEstaticas.OBTENER_FECHA_POR_DIA(horario.fihoDia));
+                int cupos_sistema = cHorario.cupos_disponibles_horario_sistema(horario, especialidad.fiespCodigo, VariablesEstaticas.OBTENER_FECHA_POR_DIA(horario.fihoDia));
+                if (cupos_web >= 1 && cupos_sistema >= 1)
                 {
                     return true;
                 }

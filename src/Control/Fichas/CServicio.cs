@@ -14,15 +14,13 @@ namespace Fichas.Control.Fichas
 
         public int insertar(int fiserCodTitular, int fiserCodPaciente, int fiserCodMedico, DateTime fiserFecha, DateTime fhr, string usr)
         {
-            int num = 0;
             this.servicio.fiserCodTitular = fiserCodTitular;
             this.servicio.fiserCodPaciente = fiserCodPaciente;
             this.servicio.fiserMedico = fiserCodMedico;
             this.servicio.fiserFecha = fiserFecha;
             this.servicio.fhr = fhr;
             this.servicio.usr = usr;
-            num = this.servicio.insertar();
-            return num;
+            return this.servicio.insertar();
         }
     }
 }

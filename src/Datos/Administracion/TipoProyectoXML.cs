@@ -31,10 +31,7 @@ namespace Fichas.Datos.Administracion
         {
             XmlDocument xmlDocument = new XmlDocument();
             xmlDocument.Load(HttpContext.Current.Server.MapPath("../TipoProyecto.xml"));
-            XmlNode itemOf = xmlDocument.GetElementsByTagName(this.parametro).Item(0);
-            string str1 = itemOf.InnerText;
-            string str2 = str1.Trim();
-            return str2;
+            return xmlDocument.GetElementsByTagName(this.parametro).Item(0).InnerText.Trim();
         }
     }
 }
