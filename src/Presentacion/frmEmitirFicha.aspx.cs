@@ -114,7 +114,7 @@ namespace Fichas.Presentacion
             Control.Fichas.CEspecialidad Ciespecialidad = new Control.Fichas.CEspecialidad();
             Control.Afiliados.CAfiliado Ciafiliado = new Control.Afiliados.CAfiliado();
             Control.Administracion.CPersona Cipersona = new Control.Administracion.CPersona();
-            Control.Administracion.CPersona Ciper = new Control.Administracion.CPersona();
+            Control.Administracion.CPersona Cititular = new Control.Administracion.CPersona();
             Control.Fichas.CMedico Cimedico = new Control.Fichas.CMedico();
             Control.Fichas.CConsultorio Ciconsultorio = new Control.Fichas.CConsultorio();
             Control.Fichas.CServicio Ciservicio = new Control.Fichas.CServicio();
@@ -132,7 +132,7 @@ namespace Fichas.Presentacion
                     medicoTemp = Cimedico.buscar(medico);
                     afiliadoTemp = Ciafiliado.buscar(afiliado);
                     personaTemp = Cipersona.buscar(afiliado);
-                    titularTemp = Ciper.buscar(afiliadoTemp.afafiTitular);
+                    titularTemp = Cititular.buscar(afiliadoTemp.afafiTitular);
                     horarioTemp = Cihorario.buscar(consultorio, medicoTemp.fimeCodigo, dia, turno, afiliadoTemp.afafiTipoAfiliado);
                     consultorioTemp = Ciconsultorio.buscar(consultorio);
                     fecha_presentacion_ = Control.Tools.VariablesEstaticas.OBTENER_FECHA_POR_DIA(horarioTemp.fihoDia);

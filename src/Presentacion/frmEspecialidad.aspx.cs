@@ -272,10 +272,10 @@ namespace Fichas.Presentacion
             especialidad = control_fichas.obtenerUltimaEspecialidadFicha(codigo_persona);
             //obtengo fecha en la que se tomo la ultima ficha
             DateTime fechaUltimaFicha = control_fichas.obtenerUltimaFechaFicha(codigo_persona);
-            string especialidadesNoValidas = "["+control_parametro.obtenerValorParametro("ExcepcionLimiteEspecialidades").ToString() + "]";
-            int[] especialidadesParada={};
+            string cadenaEspecialidadesExcepcion = "["+control_parametro.obtenerValorParametro("ExcepcionLimiteEspecialidades").ToString() + "]";
+            int[] especialidadesExcepcion={};
             System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-            especialidadesParada = js.Deserialize<int[]>(especialidadesNoValidas);
+            especialidadesExcepcion = js.Deserialize<int[]>(cadenaEspecialidadesExcepcion);
             //validaciones de fechas
             Fichas.Datos.Fichas.Parametros parametro = new Parametros();
             Fichas.Control.Fichas.CParametros control_parametro2 = new CParametros();
@@ -300,8 +300,8 @@ namespace Fichas.Presentacion
 
                 //dentro de los dias limite solo puede obtener ficha de la misma especialidad, o si una de las dos esta en la excepcion
                 if (!(especialidad != Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim())
-                    && !especialidadesParada.Contains(Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim()))
-                    && !especialidadesParada.Contains(especialidad)))
+                    && !especialidadesExcepcion.Contains(Convert.ToInt32(rbtEspecialidades.SelectedValue.Trim()))
+                    && !especialidadesExcepcion.Contains(especialidad)))
                 {
                     pasa = true;
                 }
@@ -356,9 +356,9 @@ namespace Fichas.Presentacion
         {
             string codigo_paciente = txt_afiliado.Text.Trim();
             Fichas.Datos.Afiliados.Afiliado afiliado = new Fichas.Datos.Afiliados.Afiliado();
-            CAfiliado control_persona = new CAfiliado();
+            CAfiliado control_afiliado = new CAfiliado();
 
-            afiliado = control_persona.buscar(Convert.ToInt32(codigo_paciente));
+            afiliado = control_afiliado.buscar(Convert.ToInt32(codigo_paciente));
 
             if (validar_fecha())
             {

@@ -86,22 +86,22 @@ namespace Fichas.Presentacion
         public bool es_valido_datos_paciente(int codigo_paciente, string clave, DateTime fecha)
         {
             bool e = true;
-            int codigo_designado = 0;
+            int codigo_titular = 0;
             try
             {
                 if (codigo_paciente != 0)
                 {
                     CAfiliado objAfiliado = new CAfiliado();
-                    codigo_designado = objAfiliado.buscar(codigo_paciente).afafiTitular;
+                    codigo_titular = objAfiliado.buscar(codigo_paciente).afafiTitular;
 
                     Ficha objFicha = new Ficha();
                     CFicha objControlFicha = new CFicha();
                     Parametros objParametroFicha = new Parametros();
                     CParametros objControlParametroFicha = new CParametros();
                     int cfichas_consulta_dia = objControlFicha.cantidad_fichas_asegurado_hoy(codigo_paciente, fecha);
-                    int cfichas_consulta_asegurado_hoy = objControlFicha.cantidad_fichas_beneficiario(codigo_designado, fecha);
-                    int i_fichas_asegurado_1 = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
-                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
+                    int cfichas_consulta_grupo_familiar = objControlFicha.cantidad_fichas_beneficiario(codigo_titular, fecha);
+                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
+                    int i_fichas_grupo_familiar = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
 
 
                     if (objAfiliado.existe_afiliado(codigo_paciente))
@@ -130,12 +130,12 @@ namespace Fichas.Presentacion
                         {
                             if (objAfiliado.credencial_es_vigente(codigo_paciente, fecha))
                             {
-                                if (cfichas_consulta_dia < i_fichas_asegurado_1)
+                                if (cfichas_consulta_dia < i_fichas_asegurado)
                                 {       
-                                    if (cfichas_consulta_asegurado_hoy >= i_fichas_asegurado)
+                                    if (cfichas_consulta_grupo_familiar >= i_fichas_grupo_familiar)
                                     {                                        
                                         Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_asegurado + " fichas para el día";
+                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_grupo_familiar + " fichas para el día";
                                         listListaErrores.Add(elemento);
                                         return false;
                                     }
@@ -143,7 +143,7 @@ namespace Fichas.Presentacion
                                 else
                                 {
                                     Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado_1 + "  ficha para el día";
+                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado + "  ficha para el día";
                                     listListaErrores.Add(elemento);
                                     return false;
                                 }
@@ -197,7 +197,7 @@ namespace Fichas.Presentacion
 
 
 
-        public bool es_valido_datos_pacienteA(int codigo_paciente, string matricula_paciente, DateTime fecha)
+        public bool es_valido_datos_paciente_por_codigo_y_matricula(int codigo_paciente, string matricula_paciente, DateTime fecha)
         {
             bool e = true;
             Afiliado objDatoAfiliado = new Afiliado();
@@ -207,16 +207,16 @@ namespace Fichas.Presentacion
                 objDatoAfiliado = objAfiliado.buscar(codigo_paciente);
                 if (objDatoAfiliado != null)
                 {
-                    int codigo_designado = objDatoAfiliado.afafiTitular;
+                    int codigo_titular = objDatoAfiliado.afafiTitular;
 
                     Ficha objFicha = new Ficha();
                     CFicha objControlFicha = new CFicha();
                     Parametros objParametroFicha = new Parametros();
                     CParametros objControlParametroFicha = new CParametros();
                     int cfichas_consulta_dia = objControlFicha.cantidad_fichas_asegurado_hoy(codigo_paciente, fecha);
-                    int cfichas_consulta_asegurado_hoy = objControlFicha.cantidad_fichas_beneficiario(codigo_designado, fecha);
-                    int i_fichas_asegurado_1 = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
-                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
+                    int cfichas_consulta_grupo_familiar = objControlFicha.cantidad_fichas_beneficiario(codigo_titular, fecha);
+                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
+                    int i_fichas_grupo_familiar = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
 
 
                     if (objAfiliado.existe_afiliado(codigo_paciente))
@@ -225,14 +225,14 @@ namespace Fichas.Presentacion
                         {
                             if (objAfiliado.credencial_es_vigente(codigo_paciente, System.DateTime.Today))
                             {
-                                if (cfichas_consulta_dia < i_fichas_asegurado_1)
+                                if (cfichas_consulta_dia < i_fichas_asegurado)
                                 {
                                     if (!objAfiliado.es_titular())
                                     {
-                                        if (cfichas_consulta_asegurado_hoy >= i_fichas_asegurado)
+                                        if (cfichas_consulta_grupo_familiar >= i_fichas_grupo_familiar)
                                         {
                                             Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                            elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_asegurado + " fichas para el día";
+                                            elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_grupo_familiar + " fichas para el día";
                                             listListaErrores.Add(elemento);
                                             return false;
                                         }
@@ -241,7 +241,7 @@ namespace Fichas.Presentacion
                                 else
                                 {
                                     Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado_1 + "  ficha para el día";
+                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado + "  ficha para el día";
                                     listListaErrores.Add(elemento);
                                     return false;
                                 }
@@ -293,7 +293,7 @@ namespace Fichas.Presentacion
         
         
 
-        public bool es_valido_datos_pacienteB(String codigo, string clave, DateTime fecha)
+        public bool es_valido_datos_paciente_por_matricula_y_numeroidentificacion(String codigo, string clave, DateTime fecha)
         {
 
             int codigo_paciente;
@@ -312,9 +312,9 @@ namespace Fichas.Presentacion
                     Parametros objParametroFicha = new Parametros();
                     CParametros objControlParametroFicha = new CParametros();
                     int cfichas_consulta_dia = objControlFicha.cantidad_fichas_asegurado_hoy(codigo_paciente, fecha);
-                    int cfichas_consulta_asegurado_hoy = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
-                    int i_fichas_asegurado_1 = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
-                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
+                    int cfichas_consulta_grupo_familiar = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
+                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
+                    int i_fichas_grupo_familiar = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
 
 
                     if (objAfiliado.existe_afiliado(codigo_paciente))
@@ -323,12 +323,12 @@ namespace Fichas.Presentacion
                         {
                             if (objAfiliado.credencial_es_vigente(codigo_paciente, System.DateTime.Today))
                             {
-                                if (cfichas_consulta_dia < i_fichas_asegurado_1)
+                                if (cfichas_consulta_dia < i_fichas_asegurado)
                                 {
-                                    if (cfichas_consulta_asegurado_hoy >= i_fichas_asegurado)
+                                    if (cfichas_consulta_grupo_familiar >= i_fichas_grupo_familiar)
                                     {
                                         Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_asegurado + " fichas para el día";
+                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_grupo_familiar + " fichas para el día";
                                         listListaErrores.Add(elemento);
                                         return false;
                                     }
@@ -336,7 +336,7 @@ namespace Fichas.Presentacion
                                 else
                                 {
                                     Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado_1 + "  ficha para el día";
+                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado + "  ficha para el día";
                                     listListaErrores.Add(elemento);
                                     return false;
                                 }
@@ -386,7 +386,7 @@ namespace Fichas.Presentacion
             }
         }
 
-        public bool es_valido_datos_pacienteC(String codigo, string clave, DateTime fecha)
+        public bool es_valido_datos_paciente_por_codigoreferencia_y_numeroidentificacion(String codigo, string clave, DateTime fecha)
         {
 
             int codigo_paciente;
@@ -405,9 +405,9 @@ namespace Fichas.Presentacion
                     Parametros objParametroFicha = new Parametros();
                     CParametros objControlParametroFicha = new CParametros();
                     int cfichas_consulta_dia = objControlFicha.cantidad_fichas_asegurado_hoy(codigo_paciente, fecha);
-                    int cfichas_consulta_asegurado_hoy = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
-                    int i_fichas_asegurado_1 = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
-                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
+                    int cfichas_consulta_grupo_familiar = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
+                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
+                    int i_fichas_grupo_familiar = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
 
 
                     if (objAfiliado.existe_afiliado(codigo_paciente))
@@ -416,12 +416,12 @@ namespace Fichas.Presentacion
                         {
                             if (objAfiliado.credencial_es_vigente(codigo_paciente, System.DateTime.Today))
                             {
-                                if (cfichas_consulta_dia < i_fichas_asegurado_1)
+                                if (cfichas_consulta_dia < i_fichas_asegurado)
                                 {
-                                    if (cfichas_consulta_asegurado_hoy >= i_fichas_asegurado)
+                                    if (cfichas_consulta_grupo_familiar >= i_fichas_grupo_familiar)
                                     {
                                         Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_asegurado + " fichas para el día";
+                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_grupo_familiar + " fichas para el día";
                                         listListaErrores.Add(elemento);
                                         return false;
                                     }
@@ -429,7 +429,7 @@ namespace Fichas.Presentacion
                                 else
                                 {
                                     Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado_1 + "  ficha para el día";
+                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado + "  ficha para el día";
                                     listListaErrores.Add(elemento);
                                     return false;
                                 }
@@ -479,7 +479,7 @@ namespace Fichas.Presentacion
             }
         }
 
-        public bool es_valido_datos_pacienteD(String codigo, string clave, DateTime fecha)
+        public bool es_valido_datos_paciente_por_codigo_y_numeroidentificacion(String codigo, string clave, DateTime fecha)
         {
 
             int codigo_paciente;
@@ -498,9 +498,9 @@ namespace Fichas.Presentacion
                     Parametros objParametroFicha = new Parametros();
                     CParametros objControlParametroFicha = new CParametros();
                     int cfichas_consulta_dia = objControlFicha.cantidad_fichas_asegurado_hoy(codigo_paciente, fecha);
-                    int cfichas_consulta_asegurado_hoy = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
-                    int i_fichas_asegurado_1 = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
-                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
+                    int cfichas_consulta_grupo_familiar = objControlFicha.cantidad_fichas_beneficiario(objDatoAfiliado.afafiTitular, fecha);
+                    int i_fichas_asegurado = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORASEGURADO).fipaValor);
+                    int i_fichas_grupo_familiar = Convert.ToInt32(objControlParametroFicha.obtener_parametro(VariablesEstaticas.FICHASPORGRUPOFAMILIAR).fipaValor);
 
 
                     if (objAfiliado.existe_afiliado(codigo_paciente))
@@ -509,12 +509,12 @@ namespace Fichas.Presentacion
                         {
                             if (objAfiliado.credencial_es_vigente(codigo_paciente, System.DateTime.Today))
                             {
-                                if (cfichas_consulta_dia < i_fichas_asegurado_1)
+                                if (cfichas_consulta_dia < i_fichas_asegurado)
                                 {
-                                    if (cfichas_consulta_asegurado_hoy >= i_fichas_asegurado)
+                                    if (cfichas_consulta_grupo_familiar >= i_fichas_grupo_familiar)
                                     {
                                         Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_asegurado + " fichas para el día";
+                                        elemento.mensaje = "El Grupo Familiar del Titular ya tiene " + i_fichas_grupo_familiar + " fichas para el día";
                                         listListaErrores.Add(elemento);
                                         return false;
                                     }
@@ -522,7 +522,7 @@ namespace Fichas.Presentacion
                                 else
                                 {
                                     Fichas.Control.Error elemento = new Fichas.Control.Error();
-                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado_1 +"  ficha para el día";
+                                    elemento.mensaje = "El Asegurado ya tiene " + i_fichas_asegurado +"  ficha para el día";
                                     listListaErrores.Add(elemento);
                                     return false;
                                 }
