@@ -99,22 +99,22 @@ namespace Fichas.Datos.Fichas
                  {
                      for (int i = 0; i < dtbl.Rows.Count; i++)
                      {
-                         Horario pasiva = new Horario();
-                         pasiva.fihoCodigoConsultorio = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCodigoConsultorio"]).Trim());
-                         pasiva.fihoCodigoMedico = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCodigoMedico"]).Trim());
-                         pasiva.fihoDia = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDia"]).Trim());
-                         pasiva.fihoTurno = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoTurno"]).Trim());
-                         pasiva.fihoHoraI = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraI"]).Trim()).TimeOfDay;
-                         pasiva.fihoHoraF = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraF"]).Trim()).TimeOfDay;
-                         pasiva.fihoCupo = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCupo"]).Trim());
-                         pasiva.fihoCupoAd = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCupoAd"]).Trim());
-                         pasiva.fihoDiasAntesIni = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDiasAntesIni"]).Trim());
-                         pasiva.fihoHoraIniFichas = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraIniFichas"]).Trim()).TimeOfDay;
-                         pasiva.fihoDiasAntesFin = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDiasAntesFin"]).Trim());
-                         pasiva.fihoHoraFinFichas = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraFinFichas"]).Trim()).TimeOfDay;
-                         pasiva.fihoTipoAsegurado = Convert.ToString(dtbl.Rows[i]["fihoTipoAsegurado"]).Trim();
+                         Horario horario = new Horario();
+                         horario.fihoCodigoConsultorio = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCodigoConsultorio"]).Trim());
+                         horario.fihoCodigoMedico = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCodigoMedico"]).Trim());
+                         horario.fihoDia = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDia"]).Trim());
+                         horario.fihoTurno = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoTurno"]).Trim());
+                         horario.fihoHoraI = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraI"]).Trim()).TimeOfDay;
+                         horario.fihoHoraF = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraF"]).Trim()).TimeOfDay;
+                         horario.fihoCupo = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCupo"]).Trim());
+                         horario.fihoCupoAd = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoCupoAd"]).Trim());
+                         horario.fihoDiasAntesIni = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDiasAntesIni"]).Trim());
+                         horario.fihoHoraIniFichas = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraIniFichas"]).Trim()).TimeOfDay;
+                         horario.fihoDiasAntesFin = Convert.ToInt32(Convert.ToString(dtbl.Rows[i]["fihoDiasAntesFin"]).Trim());
+                         horario.fihoHoraFinFichas = Convert.ToDateTime(Convert.ToString(dtbl.Rows[i]["fihoHoraFinFichas"]).Trim()).TimeOfDay;
+                         horario.fihoTipoAsegurado = Convert.ToString(dtbl.Rows[i]["fihoTipoAsegurado"]).Trim();
 
-                         lstHorarios.Add(pasiva);
+                         lstHorarios.Add(horario);
                      }
                  }
                  else
@@ -127,7 +127,7 @@ namespace Fichas.Datos.Fichas
              }
              public Horario buscar()
              {
-                 Horario CS = new Horario();
+                 Horario horario = new Horario();
                  string Tablas = @" SELECT *
                                    FROM fiHorario ";
                  string Condiciones = "WHERE fihoCodigoConsultorio = " + fihoCodigoConsultorio +
@@ -139,25 +139,25 @@ namespace Fichas.Datos.Fichas
                  DataTable Res = conexion.consultar(Tablas, Condiciones);
                  if (Res.Rows.Count > 0)
                  {
-                     CS.fihoCodigoConsultorio = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCodigoConsultorio"]).Trim());
-                     CS.fihoCodigoMedico = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCodigoMedico"]).Trim());
-                     CS.fihoDia = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDia"]).Trim());
-                     CS.fihoTurno = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoTurno"]).Trim());
-                     CS.fihoHoraI = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraI"]).Trim()).TimeOfDay;
-                     CS.fihoHoraF = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraF"]).Trim()).TimeOfDay;
-                     CS.fihoCupo = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCupo"]).Trim());
-                     CS.fihoCupoAd = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCupoAd"]).Trim());
-                     CS.fihoDiasAntesIni = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDiasAntesIni"]).Trim());
-                     CS.fihoHoraIniFichas = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraIniFichas"]).Trim()).TimeOfDay;
-                     CS.fihoDiasAntesFin = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDiasAntesFin"]).Trim());
-                     CS.fihoHoraFinFichas = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraFinFichas"]).Trim()).TimeOfDay;
-                     CS.fihoTipoAsegurado = Convert.ToString(Res.Rows[0]["fihoTipoAsegurado"]).Trim();
+                     horario.fihoCodigoConsultorio = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCodigoConsultorio"]).Trim());
+                     horario.fihoCodigoMedico = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCodigoMedico"]).Trim());
+                     horario.fihoDia = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDia"]).Trim());
+                     horario.fihoTurno = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoTurno"]).Trim());
+                     horario.fihoHoraI = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraI"]).Trim()).TimeOfDay;
+                     horario.fihoHoraF = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraF"]).Trim()).TimeOfDay;
+                     horario.fihoCupo = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCupo"]).Trim());
+                     horario.fihoCupoAd = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoCupoAd"]).Trim());
+                     horario.fihoDiasAntesIni = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDiasAntesIni"]).Trim());
+                     horario.fihoHoraIniFichas = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraIniFichas"]).Trim()).TimeOfDay;
+                     horario.fihoDiasAntesFin = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fihoDiasAntesFin"]).Trim());
+                     horario.fihoHoraFinFichas = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fihoHoraFinFichas"]).Trim()).TimeOfDay;
+                     horario.fihoTipoAsegurado = Convert.ToString(Res.Rows[0]["fihoTipoAsegurado"]).Trim();
                  }
                  else
                  {
-                     CS = null;
+                     horario = null;
                  }
-                 return CS;
+                 return horario;
              }
     }
     public class Bloqueo
@@ -184,7 +184,7 @@ namespace Fichas.Datos.Fichas
             }
              public Bloqueo buscarpormedicofecha()
              {
-                 Bloqueo CS = new Bloqueo();
+                 Bloqueo bloqueo = new Bloqueo();
                  string Tablas = @" SELECT *
                                FROM fiBloqueo";
                  string Condiciones = @"WHERE fibloMedico = " + fibloMedico
@@ -194,19 +194,19 @@ namespace Fichas.Datos.Fichas
                  DataTable Res = conexion.consultar(Tablas, Condiciones);
                  if (Res.Rows.Count > 0)
                  {
-                     CS.fibloCodigo = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloCodigo"]).Trim());
-                     CS.fibloMedico = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloMedico"]).Trim());
-                     CS.fibloFecha = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloFecha"]).Trim());
-                     CS.fibloHoraInicio = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloHoraInicio"]).Trim()).TimeOfDay;
-                     CS.fibloHorafin = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloHorafin"]).Trim()).TimeOfDay;
-                     CS.fibloCantidadFichas = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloCantidadFichas"]).Trim());
-                     CS.fibloObservacion = Convert.ToString(Res.Rows[0]["fibloObservacion"]);
+                     bloqueo.fibloCodigo = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloCodigo"]).Trim());
+                     bloqueo.fibloMedico = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloMedico"]).Trim());
+                     bloqueo.fibloFecha = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloFecha"]).Trim());
+                     bloqueo.fibloHoraInicio = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloHoraInicio"]).Trim()).TimeOfDay;
+                     bloqueo.fibloHorafin = Convert.ToDateTime(Convert.ToString(Res.Rows[0]["fibloHorafin"]).Trim()).TimeOfDay;
+                     bloqueo.fibloCantidadFichas = Convert.ToInt32(Convert.ToString(Res.Rows[0]["fibloCantidadFichas"]).Trim());
+                     bloqueo.fibloObservacion = Convert.ToString(Res.Rows[0]["fibloObservacion"]);
                  }
                  else
                  {
-                     CS = null;
+                     bloqueo = null;
                  }
-                 return CS;
+                 return bloqueo;
              }
              public int cantidadfichasbloqueadas()
              {
