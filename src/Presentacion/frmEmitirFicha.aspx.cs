@@ -147,15 +147,12 @@ namespace Fichas.Presentacion
                             {
                                 if (this.validar_estado_cupos(horarioTemp, especialidadTemp.fiespCodigo))
                                 {
-                                    TimeSpan hpre = Cificha.generar_horapresentacion(horarioTemp, especialidadTemp.fiespCodigo, fecha_solicitud_);
-                                    TimeSpan ha = horarioTemp.fihoHoraI;
+                                    TimeSpan horapre = Cificha.generar_horapresentacion(horarioTemp, especialidadTemp.fiespCodigo, fecha_solicitud_);
+                                    TimeSpan horaatencion = horarioTemp.fihoHoraI;
                                     int nficha = Cificha.generar_nro_ficha(horarioTemp, especialidadTemp.fiespCodigo, fecha_solicitud_);
 
                                     int servicio_cod = 0;
                                     int ficha_cod = 0;
-
-                                    TimeSpan horapre = hpre;
-                                    TimeSpan horaatencion = ha;
 
                                     servicio_cod = Ciservicio.insertar(afiliadoTemp.afafiTitular, afiliadoTemp.afafiCodigo, medicoTemp.fimeCodigo, fecha_solicitud_,
                                         DateTime.Now, Control.Tools.VariablesEstaticas.USUARIOWEB);

@@ -60,7 +60,7 @@ namespace Fichas.Control.Afiliados
 
         public bool es_titular(int codigo)
         {
-            return !(this.afiliado.afafiTipoAfiliado != "T");
+            return this.afiliado.afafiTipoAfiliado == "T";
         }
 
         public int cantidad_fichas_hoy()

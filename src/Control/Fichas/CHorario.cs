@@ -139,7 +139,7 @@ namespace Fichas.Control.Fichas
             Parametros pmTipoHorarioEstudiantes = new Parametros();
             CParametros cpmTipoHorario = new CParametros();
             DateTime fecha_inicio = new DateTime();
-            DateTime fecha_y_horaincio; ;
+            DateTime fecha_y_horaincio;
             pmTipoHorario = cpmTipoHorario.obtener_parametro(VariablesEstaticas.TIPOHORARIOINTERNET);
             pmTipoHorarioEstudiantes = cpmTipoHorario.obtener_parametro(VariablesEstaticas.TIPOHORARIOINTERNETESTUDIANTES);
             

@@ -11,7 +11,7 @@ namespace Fichas.Control.Tools
         public static string FICHASPARAUNMEDICO = "FichasParaUnMedico";
 
         public static string USUARIOWEB = "web";
-        public static decimal PORCENTAJE_CUPOS_WEB = (decimal)25;
+        public static decimal PORCENTAJE_CUPOS_WEB = 25m;
 
         public static string TIPOHORARIOINTERNET = "TipoHorarioInternet";
         public static string HORARIOINICIOINTERNETDIA = "HorarioInicioInternetDia";
@@ -32,8 +32,7 @@ namespace Fichas.Control.Tools
             DateTime fecha = DateTime.Now;
 
             int value = (int)DateTime.Now.DayOfWeek;
-            int DayOfWeekValue = dia;
-            int offset = DayOfWeekValue - value;
+            int offset = dia - value;
             if (offset < 0)
                 offset = 7-value + dia;
 
@@ -47,8 +46,7 @@ namespace Fichas.Control.Tools
             DateTime fecha = DateTime.Now;
 
             int value = (int)DateTime.Now.DayOfWeek;
-            int DayOfWeekValue = dia;
-            int offset = DayOfWeekValue - value;
+            int offset = dia - value;
             if (offset < 0)
                 offset = 7 - value + dia ;
 

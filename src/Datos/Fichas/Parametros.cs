@@ -51,7 +51,7 @@ namespace Fichas.Datos.Fichas
         {
             string sql = @" SELECT fipaCodigo,fipaDescripcion,fipaValor
                                FROM fiParametros";
-            string condicion = "WHERE fipaNombre='" + (fipaDescripcion ?? "").Replace("'", "''") + "'"; ;
+            string condicion = "WHERE fipaNombre='" + (fipaDescripcion ?? "").Replace("'", "''") + "'";
             DataTable dtconsulta = conexion.consultar(sql, condicion);
             Parametros parametro = new Parametros();
             if (dtconsulta.Rows.Count > 0)
@@ -76,7 +76,7 @@ namespace Fichas.Datos.Fichas
             string valor = "";
             string sql = @" SELECT fipaValor
                                FROM fiParametros";
-            string condicion = "WHERE fipaNombre='" + (fipaNombre ?? "").Replace("'", "''") + "'"; ;
+            string condicion = "WHERE fipaNombre='" + (fipaNombre ?? "").Replace("'", "''") + "'";
             DataTable dtconsulta = conexion.consultar(sql, condicion);
             Parametros parametro = new Parametros();
             if (dtconsulta.Rows.Count > 0)
