@@ -94,7 +94,8 @@ namespace Fichas.Datos.Fichas
         public Consultorio buscar()
         {
             Consultorio consultorio = new Consultorio();
-            string strQuery = " SELECT*\r\n                               FROM fiConsultorio ";
+            string strQuery = @" SELECT*
+                               FROM fiConsultorio ";
             string strWhere = "WHERE ficonCodigo=" + this.ficonCodigo;
             DataTable dataTable = this.conexion.consultar(strQuery, strWhere);
             if (dataTable.Rows.Count > 0)

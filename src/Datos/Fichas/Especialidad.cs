@@ -82,7 +82,8 @@ namespace Fichas.Datos.Fichas
         public List<Especialidad> listar()
         {
             List<Especialidad> list = new List<Especialidad>();
-            DataTable dataTable = this.conexion.consultar(" SELECT*\r\n                               FROM fiEspecialidad ", "WHERE fiespEstado='A' AND fiespWeb='S' ORDER BY fiespDescripcion");
+            DataTable dataTable = this.conexion.consultar(@" SELECT*
+                               FROM fiEspecialidad ", "WHERE fiespEstado='A' AND fiespWeb='S' ORDER BY fiespDescripcion");
             if (dataTable.Rows.Count > 0)
             {
                 for (int index = 0; index < dataTable.Rows.Count; ++index)
@@ -104,7 +105,8 @@ namespace Fichas.Datos.Fichas
         public Especialidad buscar()
         {
             Especialidad especialidad = new Especialidad();
-            string strQuery = " SELECT*\r\n                               FROM fiEspecialidad ";
+            string strQuery = @" SELECT*
+                               FROM fiEspecialidad ";
             string strWhere = "WHERE fiespEstado='A' AND fiespWeb='S' AND fiespCodigo=" + this.fiespCodigo;
             DataTable dataTable = this.conexion.consultar(strQuery, strWhere);
             if (dataTable.Rows.Count > 0)

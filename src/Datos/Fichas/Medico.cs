@@ -120,7 +120,8 @@ namespace Fichas.Datos.Fichas
         public Medico buscar()
         {
             Medico medico = new Medico();
-            string strQuery = " SELECT*\r\n                               FROM fiMedico";
+            string strQuery = @" SELECT*
+                               FROM fiMedico";
             string strWhere = "WHERE fimeEstado='A'  AND fimeCodigo=" + this.fimeCodigo;
             DataTable dataTable = this.conexion.consultar(strQuery, strWhere);
             if (dataTable.Rows.Count > 0)
